@@ -1,0 +1,147 @@
+/*
+ * Builds a GraphQL field-selection text for a data class by reflecting over its public instance
+ * properties and recursing into any property whose type (or element type) implements
+ * IGraphQLQueryable. The public overload starts the private static recursion at depth 0 and indent
+ * 0. Each call returns one brace block, and nested blocks are joined in after the property name.
+ * Known subtypes are emitted as "... on Name" fragments. A depth limit, and a rule for properties
+ * of the same type, keep the recursion finite.
+ */
+using System;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.Serialization;
+using System.Text;
+using Think.Json;
+using Think.Reflection;
+using Think.RPC.Client.GraphQL.Primitives;
+
+namespace Think.RPC.Client.GraphQL.Base
+{
+    [DataContract]
+    public class GraphQLQueryableBase : IGraphQLQueryable
+    {
+        /// <summary>
+        /// A negative depthLimit, the default, means no limit on nested entity levels.
+        /// </summary>
+        public virtual string GetGraphQLQueryDesc(int depthLimit = -1)
+        {
+            return GetGraphQLQueryDesc(GetType(), depthLimit, 0, 0);
+        }
+
+        private static readonly string INDENT = "    ";
+
+        private static string GetGraphQLQueryDesc(Type type, int depthLimit, int depth, int indentDepth, bool asArray = false)
+        {
+            var dl = depthLimit;
+
+            var sb = new StringBuilder();
+            // Indentation
+            for (int i = 0; i < indentDepth; i++)
+            {
+                sb.Append(INDENT);
+            }
+            var indentation = sb.ToString();
+            sb.Append(INDENT);
+            var indentation1 = sb.ToString();
+            sb.Length = 0;
+
+            // Object type
+            if (asArray || indentDepth == 0)
+                sb.Append(indentation);
+            if (asArray)
+            {
+                var viewName = type.Name;
+                // A DataContract Name, when set, replaces the CLR type name in the fragment.
+                var dcattributes = type.GetCustomAttributes(typeof(DataContractAttribute), false).FirstOrDefault() as DataContractAttribute;
+                if (dcattributes != null && !String.IsNullOrEmpty(dcattributes.Name))
+                    viewName = dcattributes.Name;
+                sb.AppendFormat("... on {0} ", viewName);
+            }
+            sb.AppendLine("{");
+
+            var properties = type.GetProperties(BindingFlags.Instance | BindingFlags.Public);
+            foreach (var prop in properties)
+            {
+                bool isMultipleTypes;
+                var shouldIgnore = prop.GetCustomAttributes(typeof(JsonIgnoreAttribute), true).Length > 0;
+                var shouldIgnore2 = prop.GetCustomAttributes(typeof(JsonIgnoreAttribute), true).Length > 0;
+
+                if (!(shouldIgnore || shouldIgnore2))
+                {
+                    bool isArray;
+                    var name = prop.GetCustomAttributes(typeof(JsonMemberAttribute), true).FirstOrDefault() as JsonMemberAttribute;
+                    var propertyType = GetPropertytypeToTest(prop.PropertyType, out isArray);
+                    var propName = name != null && !String.IsNullOrEmpty(name.Name) ? name.Name : prop.Name;
+
+                    var isGraphQLEntity = propertyType.ImplementsInterface(typeof(IGraphQLQueryable));
+                    isMultipleTypes = (isGraphQLEntity && isArray && prop.GetCustomAttributes(typeof(GQLAsMultipleTypesAttribute), true).Length > 0);
+
+                    // Plain fields are always written. Entity fields are written only within the
+                    // limit: with depthLimit 1, a root entity property passes because 1 <= 1, but
+                    // its own entity properties fail because 2 <= 1.
+                    if (!isGraphQLEntity || ((dl < 0) || (depth + 1 <= dl)))
+                    {
+                        // A property of the enclosing type caps that branch at the next level, so
+                        // a self-referencing type expands once instead of recursing without end.
+                        if (propertyType == type)
+                            dl = depth + 1;
+                        sb.Append(indentation1);
+                        sb.Append(propName);
+                        if (isGraphQLEntity)
+                        {
+                            // Subtypes
+                            var dataContractAttributes = propertyType.GetCustomAttributes(typeof(KnownTypeAttribute), true)
+                                .Cast<KnownTypeAttribute>()
+                                .Select(x => x.Type)
+                                .ToList();
+                            // A type without KnownType attributes is queried as itself.
+                            if (!dataContractAttributes.Any())
+                                dataContractAttributes.Add(propertyType);
+
+                            if (!isMultipleTypes)
+                                isMultipleTypes = dataContractAttributes.Count > 1;
+
+                            sb.Append(" ");
+                            // Several subtypes, or an array property marked GQLAsMultipleTypes,
+                            // are wrapped in one extra brace block, and each fragment is indented
+                            // two levels deeper.
+                            if (isMultipleTypes)
+                            {
+                                sb.AppendLine("{");
+                            }
+                            sb.Append(string.Join(Environment.NewLine, dataContractAttributes.Select(x => GetGraphQLQueryDesc(x, dl, depth + 1, indentDepth + (isMultipleTypes ? 2 : 1), isMultipleTypes))));
+                            if (isMultipleTypes)
+                            {
+                                sb.AppendLine();
+                                sb.Append(indentation1);
+                                sb.Append('}');
+                            }
+                        }
+                        dl = depthLimit;
+                        sb.AppendLine();
+                    }
+                }
+            }
+            sb.Append(indentation);
+            sb.Append("}");
+            return sb.ToString();
+        }
+
+        /// <summary>
+        /// Returns the element type for a generic enumerable (its first generic argument) or an
+        /// array, and sets isArray; any other type is returned as is.
+        /// </summary>
+        private static Type GetPropertytypeToTest(Type t, out bool isArray)
+        {
+            isArray = true;
+            if (t.IsGenericEnumerable())
+                return t.GetGenericArguments()[0];
+            if (t.IsArray)
+                return t.GetElementType();
+            isArray = false;
+
+            return t;
+        }
+
+    }
+}
