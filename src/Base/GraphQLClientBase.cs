@@ -10,12 +10,10 @@ using System.Collections;
 using System.Collections.Generic;
 using Think.Json;
 using System.ServiceModel;
-using Think.RPC.Client.GraphQL.Enums;
 using Think.RPC.Client.GraphQL.Primitives;
 using Think.RPC.Client.Primitives;
 using System.Linq.Expressions;
 using System.Reflection;
-using Think.Mapper;
 using System.Runtime.Serialization;
 
 namespace Think.RPC.Client.GraphQL.Base
