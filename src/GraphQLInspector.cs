@@ -54,7 +54,7 @@ namespace Think.RPC.Client.GraphQL
                 args = call.Arguments = new ApiCallArguments[0];
             // Leaves out null-valued arguments and names starting with "___", which are reserved
             // for control values such as the field selection.
-            var firstOrDefault = args.Where(x => x.Value != null && !x.Name.StartsWith("___"));
+            var firstOrDefault = args.Where(x => x.Value != null && x.Name?.StartsWith("___") != true);
             if (firstOrDefault.Any(x => string.IsNullOrEmpty(x.Name)))
                 throw new JsonRpcClientProxy.JsonRpcClientException("Arguments must have a name.", SimpleJson.SerializeObject(call));
             sb.Append(string.Join(", ", firstOrDefault.Select(x =>
@@ -82,7 +82,7 @@ namespace Think.RPC.Client.GraphQL
                 }
                 else if (x.Value is Guid || x.Value is string)
                     return string.Format("{0}: {1}", x.Name, SimpleJson.SerializeObject(x.Value.ToString()));
-                return string.Format("{0}: {1}", x.Name, SimpleJson.SerializeObject((IGraphQLInput)x.Value));
+                return string.Format("{0}: {1}", x.Name, SimpleJson.SerializeObject(x.Value));
             })));
             sb.Append(")");
             var qp = call.Arguments.FirstOrDefault(x => x.Name == "___query");
