@@ -85,8 +85,9 @@ namespace Think.RPC.Client.GraphQL
                 return string.Format("{0}: {1}", x.Name, SimpleJson.SerializeObject(x.Value));
             })));
             sb.Append(")");
-            var qp = call.Arguments.FirstOrDefault(x => x.Name == "___query");
-            // An explicit selection is either a queryable object's field description or raw text.
+            var qp = call.Arguments.FirstOrDefault(x => x.Name == "___query" && x.Value != null);
+            // An explicit selection is either a queryable object's field description or raw text;
+            // a null one falls back to the return type's selection.
             if (qp != null)
             {
                 sb.Append(" ");
@@ -98,8 +99,9 @@ namespace Think.RPC.Client.GraphQL
             else
             {
                 // When the method has an OperationContract with a non-empty Name, only that name
-                // is matched; otherwise the method's own name is.
-                var method = _type.GetMethods().FirstOrDefault(x =>
+                // is matched; otherwise the method's own name is. Inherited interface methods are
+                // searched too, and a call that matches no method adds no selection.
+                var method = _type.GetMethods().Concat(_type.GetInterfaces().SelectMany(i => i.GetMethods())).FirstOrDefault(x =>
                 {
                     var attr = x.GetCustomAttributes(typeof(OperationContractAttribute), true)
                         .Cast<OperationContractAttribute>().Where(a => !string.IsNullOrEmpty(a.Name));
@@ -107,7 +109,7 @@ namespace Think.RPC.Client.GraphQL
                         return operationContractAttribute.Name == call.Method;
                     return x.Name == call.Method;
                 });
-                if (method.ReturnType != typeof(void))
+                if (method != null && method.ReturnType != typeof(void))
                 {
                     // CreateInstance requires the return type to have a public parameterless
                     // constructor; return types that are not queryable add no selection.

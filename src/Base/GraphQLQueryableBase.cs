@@ -4,7 +4,7 @@
  * IGraphQLQueryable. The public overload starts the private static recursion at depth 0 and indent
  * 0. Each call returns one brace block, and nested blocks are joined in after the property name.
  * Known subtypes are emitted as "... on Name" fragments. A depth limit, and a rule for properties
- * of the same type, keep the recursion finite.
+ * of the same or an enclosing type, keep the recursion finite.
  */
 using System;
 using System.Linq;
@@ -30,7 +30,7 @@ namespace Think.RPC.Client.GraphQL.Base
 
         private static readonly string INDENT = "    ";
 
-        private static string GetGraphQLQueryDesc(Type type, int depthLimit, int depth, int indentDepth, bool asArray = false)
+        private static string GetGraphQLQueryDesc(Type type, int depthLimit, int depth, int indentDepth, bool asArray = false, Type[] enclosing = null)
         {
             var dl = depthLimit;
 
@@ -81,9 +81,10 @@ namespace Think.RPC.Client.GraphQL.Base
                     // its own entity properties fail because 2 <= 1.
                     if (!isGraphQLEntity || ((dl < 0) || (depth + 1 <= dl)))
                     {
-                        // A property of the enclosing type caps that branch at the next level, so
-                        // a self-referencing type expands once instead of recursing without end.
-                        if (propertyType == type)
+                        // A property of the enclosing type, or of a type or property type above it,
+                        // caps that branch at the next level, so a self- or mutually referencing type
+                        // expands once instead of recursing without end.
+                        if (propertyType == type || (enclosing != null && enclosing.Contains(propertyType)))
                             dl = depth + 1;
                         sb.Append(indentation1);
                         sb.Append(propName);
@@ -109,7 +110,7 @@ namespace Think.RPC.Client.GraphQL.Base
                             {
                                 sb.AppendLine("{");
                             }
-                            sb.Append(string.Join(Environment.NewLine, dataContractAttributes.Select(x => GetGraphQLQueryDesc(x, dl, depth + 1, indentDepth + (isMultipleTypes ? 2 : 1), isMultipleTypes))));
+                            sb.Append(string.Join(Environment.NewLine, dataContractAttributes.Select(x => GetGraphQLQueryDesc(x, dl, depth + 1, indentDepth + (isMultipleTypes ? 2 : 1), isMultipleTypes, (enclosing ?? Type.EmptyTypes).Concat(new[] { type, propertyType }).ToArray()))));
                             if (isMultipleTypes)
                             {
                                 sb.AppendLine();

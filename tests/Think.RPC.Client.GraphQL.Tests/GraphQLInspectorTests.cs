@@ -38,6 +38,9 @@ namespace Think.RPC.Client.GraphQL.Tests
         {
             Assert.Equal("{\n    fullName\n    friend {\n        fullName\n        id\n    }\n    tag {\n        label\n" +
                 "        id\n    }\n    id\n}", new Person().GetGraphQLQueryDesc().Replace("\r", ""));
+            // Types that refer to each other, also through a known subtype, expand once as well.
+            Assert.Equal("{\n    work {\n        sequel {\n            id\n        }\n        author {\n            id\n        }\n" +
+                "        id\n    }\n    id\n}", new Author().GetGraphQLQueryDesc().Replace("\r", ""));
         }
 
         [Fact]
@@ -82,6 +85,9 @@ namespace Think.RPC.Client.GraphQL.Tests
             Assert.Equal("query {\n  tags() { label }\n}", Query("query", "tags", Arg("___query", "{ label }")));
             Assert.Equal("mutation {\n  addTag() {\n    success\n    message\n    output {\n        id\n    }\n}\n}", Query("mutation", "addTag"));
             Assert.Equal("mutation {\n  Save() {\n    success\n    message\n}\n}", Query("mutation", "Save"));
+            Assert.Equal(Query("query", "tags"), Query("query", "tags", Arg("___query", null)));
+            Assert.Contains("success", new GraphQLInspector<ITagAdminService>("shop", "k1", "mutation", null).OnPrepareCall(new ApiCall { Uri = "u", Method = "Save" }));
+            Assert.Equal("query {\n  unknown()\n}", Query("query", "unknown"));
         }
 
         [Fact]

@@ -25,6 +25,10 @@ namespace Think.RPC.Client.GraphQL.Tests
         void Find();
     }
 
+    public interface ITagAdminService : ITagService
+    {
+    }
+
     public class Tag : GraphQLEntityBase
     {
         public string label { get; set; }
@@ -74,6 +78,22 @@ namespace Think.RPC.Client.GraphQL.Tests
 
         [GQLAsMultipleTypes]
         public Tag[] tags { get; set; }
+    }
+
+    public class Author : GraphQLEntityBase
+    {
+        public Work work { get; set; }
+    }
+
+    [KnownType(typeof(Novel))]
+    public class Work : GraphQLEntityBase
+    {
+    }
+
+    public class Novel : Work
+    {
+        public Work sequel { get; set; }
+        public Author author { get; set; }
     }
 
     public class TagInput : GraphQLInputBase
