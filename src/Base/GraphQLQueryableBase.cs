@@ -42,7 +42,7 @@ namespace Think.RPC.Client.GraphQL.Base
             }
             var indentation = sb.ToString();
             sb.Append(INDENT);
-            var indentation1 = sb.ToString();
+            var fieldIndentation = sb.ToString();
             sb.Length = 0;
 
             // Object type
@@ -50,12 +50,12 @@ namespace Think.RPC.Client.GraphQL.Base
                 sb.Append(indentation);
             if (asArray)
             {
-                var viewName = type.Name;
+                var typeName = type.Name;
                 // A DataContract Name, when set, replaces the CLR type name in the fragment.
-                var dcattributes = type.GetCustomAttributes(typeof(DataContractAttribute), false).FirstOrDefault() as DataContractAttribute;
-                if (dcattributes != null && !String.IsNullOrEmpty(dcattributes.Name))
-                    viewName = dcattributes.Name;
-                sb.AppendFormat("... on {0} ", viewName);
+                var dataContract = type.GetCustomAttributes(typeof(DataContractAttribute), false).FirstOrDefault() as DataContractAttribute;
+                if (dataContract != null && !String.IsNullOrEmpty(dataContract.Name))
+                    typeName = dataContract.Name;
+                sb.AppendFormat("... on {0} ", typeName);
             }
             sb.AppendLine("{");
 
@@ -64,14 +64,13 @@ namespace Think.RPC.Client.GraphQL.Base
             {
                 bool isMultipleTypes;
                 var shouldIgnore = prop.GetCustomAttributes(typeof(JsonIgnoreAttribute), true).Length > 0;
-                var shouldIgnore2 = prop.GetCustomAttributes(typeof(JsonIgnoreAttribute), true).Length > 0;
 
-                if (!(shouldIgnore || shouldIgnore2))
+                if (!shouldIgnore)
                 {
                     bool isArray;
-                    var name = prop.GetCustomAttributes(typeof(JsonMemberAttribute), true).FirstOrDefault() as JsonMemberAttribute;
+                    var jsonMember = prop.GetCustomAttributes(typeof(JsonMemberAttribute), true).FirstOrDefault() as JsonMemberAttribute;
                     var propertyType = GetPropertytypeToTest(prop.PropertyType, out isArray);
-                    var propName = name != null && !String.IsNullOrEmpty(name.Name) ? name.Name : prop.Name;
+                    var propName = jsonMember != null && !String.IsNullOrEmpty(jsonMember.Name) ? jsonMember.Name : prop.Name;
 
                     var isGraphQLEntity = propertyType.ImplementsInterface(typeof(IGraphQLQueryable));
                     isMultipleTypes = (isGraphQLEntity && isArray && prop.GetCustomAttributes(typeof(GQLAsMultipleTypesAttribute), true).Length > 0);
@@ -86,21 +85,21 @@ namespace Think.RPC.Client.GraphQL.Base
                         // expands once instead of recursing without end.
                         if (propertyType == type || (enclosing != null && enclosing.Contains(propertyType)))
                             dl = depth + 1;
-                        sb.Append(indentation1);
+                        sb.Append(fieldIndentation);
                         sb.Append(propName);
                         if (isGraphQLEntity)
                         {
                             // Subtypes
-                            var dataContractAttributes = propertyType.GetCustomAttributes(typeof(KnownTypeAttribute), true)
+                            var knownTypes = propertyType.GetCustomAttributes(typeof(KnownTypeAttribute), true)
                                 .Cast<KnownTypeAttribute>()
                                 .Select(x => x.Type)
                                 .ToList();
                             // A type without KnownType attributes is queried as itself.
-                            if (!dataContractAttributes.Any())
-                                dataContractAttributes.Add(propertyType);
+                            if (!knownTypes.Any())
+                                knownTypes.Add(propertyType);
 
                             if (!isMultipleTypes)
-                                isMultipleTypes = dataContractAttributes.Count > 1;
+                                isMultipleTypes = knownTypes.Count > 1;
 
                             sb.Append(" ");
                             // Several subtypes, or an array property marked GQLAsMultipleTypes,
@@ -110,11 +109,11 @@ namespace Think.RPC.Client.GraphQL.Base
                             {
                                 sb.AppendLine("{");
                             }
-                            sb.Append(string.Join(Environment.NewLine, dataContractAttributes.Select(x => GetGraphQLQueryDesc(x, dl, depth + 1, indentDepth + (isMultipleTypes ? 2 : 1), isMultipleTypes, (enclosing ?? Type.EmptyTypes).Concat(new[] { type, propertyType }).ToArray()))));
+                            sb.Append(string.Join(Environment.NewLine, knownTypes.Select(x => GetGraphQLQueryDesc(x, dl, depth + 1, indentDepth + (isMultipleTypes ? 2 : 1), isMultipleTypes, (enclosing ?? Type.EmptyTypes).Concat(new[] { type, propertyType }).ToArray()))));
                             if (isMultipleTypes)
                             {
                                 sb.AppendLine();
-                                sb.Append(indentation1);
+                                sb.Append(fieldIndentation);
                                 sb.Append('}');
                             }
                         }
