@@ -1,5 +1,5 @@
 /*
- * Turns a typed service call into a JSON graph-query request and unwraps the reply. OnPrepareCall
+ * Turns a typed service call into a GraphQL request and unwraps the reply. OnPrepareCall
  * extends the call URI with the distributor and key, then writes the method name and its formatted
  * arguments. It adds a field selection taken from a reserved "___query" argument, or else from a
  * default instance of the matching interface method's return type. OnPreprocessResult raises the
@@ -54,13 +54,13 @@ namespace Think.RPC.Client.GraphQL
                 args = call.Arguments = new ApiCallArguments[0];
             // Leaves out null-valued arguments and names starting with "___", which are reserved
             // for control values such as the field selection.
-            var firstOrDefault = args.Where(x => x.Value != null && x.Name?.StartsWith("___") != true);
-            if (firstOrDefault.Any(x => string.IsNullOrEmpty(x.Name)))
+            var sentArguments = args.Where(x => x.Value != null && x.Name?.StartsWith("___") != true);
+            if (sentArguments.Any(x => string.IsNullOrEmpty(x.Name)))
                 throw new JsonRpcClientProxy.JsonRpcClientException("Arguments must have a name.", SimpleJson.SerializeObject(call));
-            sb.Append(string.Join(", ", firstOrDefault.Select(x =>
+            sb.Append(string.Join(", ", sentArguments.Select(x =>
             {
                 // Input objects are written as JSON with unquoted property names, in the form of a
-                // graph-query object literal.
+                // GraphQL object literal.
                 if (x.Value is IGraphQLInput)
                     return string.Format("{0}: {1}", x.Name, SimpleJson.SerializeObject(((IGraphQLInput)x.Value).GetInputObject(), new PocoJsonSerializerStrategy { QuoteProperties = false }));
                 if (x.Value is DateTime)

@@ -1,5 +1,6 @@
 /*
- * Contract with two members that each take one string and return a string.
+ * Contract for an inner inspector that may rewrite the request text before it is sent and the
+ * response text before it is read.
  */
 namespace Think.RPC.Client.GraphQL.Primitives
 {
